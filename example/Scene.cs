@@ -104,16 +104,16 @@ public class Scene
         tank.smokeTrail = smokeTrail;
         tank.partList = new List<GameObject>();
 
-        Transform Child(string name, Transform parent, Vector3 at = default)
+        Transform Child(string name, Transform parent)
         {
             Transform child = new GameObject(name).transform;
-            child.parent = parent;
-            child.localPosition = at;
+            child.SetParent(parent, false);
             return child;
         }
         GameObject Fit(string name, Transform parent)
         {
             GameObject part = Child(name, parent).gameObject;
+            part.transform.localPosition = new Vector3(0, 1, 0);
             part.AddComponent<Renderer>();
             part.AddComponent<MeshCollider>().enabled = false;
             tank.partList.Add(part);

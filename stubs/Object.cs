@@ -141,7 +141,7 @@ namespace UnityEngine
         public void StartCoroutine(IEnumerator routine) => Host.Step(new Host.Coroutine { owner = this, routine = routine });
 
         internal void Call(string method) =>
-            GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, null);
+            GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null);
 
         internal override Component CloneTo(GameObject owner)
         {
@@ -169,8 +169,7 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
-            List<MonoBehaviour> live = Live();
-            foreach (MonoBehaviour behaviour in live.Where(b => !b.started))
+            foreach (MonoBehaviour behaviour in Live().Where(b => !b.started))
             {
                 behaviour.started = true;
                 behaviour.Call("Start");

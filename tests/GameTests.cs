@@ -216,7 +216,9 @@ public class GameTests
         Assert.DoesNotContain(enemy, GameControl.tankList);
         Assert.Equal((50, 10), (enemy.fireball.particleCount, enemy.explosionShrapnel.particleCount));
         Assert.All(enemy.partList.Append(scene.enemy), p => Assert.Equal("deadC", p.GetComponent<Renderer>().material.name));
-        Assert.Equal(75, enemy.partList.Find(p => p.name == "Armor - Back").GetComponent<Rigidbody>().mass);
+        Rigidbody armour = enemy.partList.Find(p => p.name == "Armor - Back").GetComponent<Rigidbody>();
+        Assert.Equal(75, armour.mass);
+        Assert.True(armour.velocity.y > 0);
         Assert.Equal(40, enemy.turretObject.GetComponent<Rigidbody>().mass);
         Assert.Equal(scene.enemy.transform, enemy.partList[0].transform.parent);
         Assert.Equal(750, enemy.GetComponent<Rigidbody>().mass);

@@ -155,24 +155,13 @@ public class GameTests
     [Fact]
     public void DamageOverTimeHitsTheRootTankThenGoes()
     {
-        scene.enemy.transform.Find("Turret - None").gameObject.AddComponent<DamageOverTimeTracker>();
-        DamageOverTimeTracker fixedDamage = scene.enemy.GetComponentsInChildren<DamageOverTimeTracker>()[0];
-        fixedDamage.delayHits = 3;
-        fixedDamage.damageDelay = 0.5f;
-        fixedDamage.damageRate = 10;
-        fixedDamage.damageRange = 5;
-        fixedDamage.ignoreArmor = true;
-        DamageOverTimeTracker random = new GameObject("Burn").AddComponent<DamageOverTimeTracker>();
-        random.transform.parent = scene.target.transform;
-        random.delayHits = 3;
-        random.damageDelay = 0.5f;
-        random.damageRate = 10;
-        random.damageRange = 5;
+        Program.Run(scene, "dot enemy 3 0.5 10 5 ignore", System.IO.TextWriter.Null);
+        Program.Run(scene, "dot target 3 0.5 10 5", System.IO.TextWriter.Null);
         Scene.Frames(120);
         Assert.Equal(170, enemy.healthCurrent);
         Assert.Equal(100, enemy.armor);
         Assert.InRange(scene.target.GetComponent<Initialization>().healthCurrent, 8, 20);
-        Assert.False(fixedDamage.gameObject || random.gameObject);
+        Assert.Empty(Object.FindObjectsOfType<DamageOverTimeTracker>());
     }
 
     [Fact]
@@ -278,9 +267,8 @@ public class GameTests
     [Fact]
     public void ExplosionGrowsToItsSizeJittersAndGoes()
     {
-        Explosion blast = new GameObject("Explosion").AddComponent<Explosion>();
-        blast.transform.localScale = new Vector3(0, 0, 0);
-        blast.size = 10;
+        Program.Run(scene, "explosion 10", System.IO.TextWriter.Null);
+        Explosion blast = Object.FindObjectsOfType<Explosion>().Single();
         Scene.Frames(10);
         Assert.Equal(10, blast.transform.localScale.x);
         Quaternion before = blast.transform.rotation;

@@ -41,8 +41,7 @@ namespace UnityEngine
         public float fieldOfView = 60;
 
         /// <summary>The first enabled camera tagged MainCamera on an active object.</summary>
-        public static Camera main => GameObject.all.Where(g => g.tag == "MainCamera" && g.activeInHierarchy)
-            .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
     }
 
     public class ParticleSystem : Component

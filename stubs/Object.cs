@@ -199,8 +199,7 @@ namespace UnityEngine
             Input.Clear();
         }
 
-        static List<MonoBehaviour> Live() =>
-            GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToList();
+        static IEnumerable<MonoBehaviour> Live() => Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.enabled);
 
         internal static void Step(Coroutine coroutine)
         {

@@ -152,13 +152,13 @@ public class CameraControl : MonoBehaviour
 
             if (isAiming)
             {
-                // A tank with no turret can only swing its barrel within horizontalClamp, so the
-                // scoped camera yaw is limited to that range. A turreted tank keeps free yaw and
-                // gets only a pitch limit.
+                // A tank with no turret can only swing its barrel within horizontalClamp of the
+                // hull, so the scoped camera yaw is limited to that range around the hull's yaw.
+                // A turreted tank keeps free yaw and gets only a pitch limit.
                 if (tank.turret == Initialization.TurretParts.none)
                 {
                     tank.aimTurretDirection.transform.eulerAngles = new Vector3(0, 0, tank.phantomCamera.transform.eulerAngles.y - tank.barrelObject.transform.eulerAngles.y);
-                    mouseRotation.x = ClampAngle(mouseRotation.x, -tank.horizontalClamp, tank.horizontalClamp);
+                    mouseRotation.x = ClampAngle(mouseRotation.x - transform.eulerAngles.y, -tank.horizontalClamp, tank.horizontalClamp) + transform.eulerAngles.y;
                     mouseRotation.y = ClampAngle(mouseRotation.y, tank.verticalClampTopNoTurret, tank.verticalClampBottomNoTurret);
                 }
                 else
@@ -170,8 +170,8 @@ public class CameraControl : MonoBehaviour
                 tank.aimCameraDirection.transform.rotation = tank.aimChasseDirection.transform.rotation;
             }
 
-            // The negative yaw makes moving the mouse to the right turn the view to the right.
-            tank.phantomCamera.transform.rotation = Quaternion.Euler(mouseRotation.y, -mouseRotation.x, 0);
+            // Moving the mouse to the right turns the view to the right.
+            tank.phantomCamera.transform.rotation = Quaternion.Euler(mouseRotation.y, mouseRotation.x, 0);
             // In the third-person view the barrel aims at whatever the camera ray hits within 1000
             // units. When scoped, or when nothing is hit, it follows the camera direction instead.
             // The turn speed is limited by turretRotationRate in degrees per second.
@@ -198,23 +198,23 @@ public class CameraControl : MonoBehaviour
             }
             else
             {
-                // Subtracting the turret's own local pitch keeps the barrel limits relative to the
-                // hull. This holds when the turret is tilted.
-                tank.phantomTarget.transform.rotation = Quaternion.Euler(
-                    ClampAngle(tank.phantomTarget.transform.eulerAngles.x, tank.verticalClampTopTurret - tank.turretObject.transform.localEulerAngles.x, tank.verticalClampBottomTurret - tank.turretObject.transform.localEulerAngles.x),
-                    tank.phantomTarget.transform.eulerAngles.y,
-                    tank.phantomTarget.transform.eulerAngles.z);
+                // Clamping the pitch in the hull's local space keeps the barrel limits relative to
+                // the hull. This holds when the hull is tilted.
+                tank.phantomTarget.transform.localRotation = Quaternion.Euler(
+                    ClampAngle(tank.phantomTarget.transform.localEulerAngles.x, tank.verticalClampTopTurret, tank.verticalClampBottomTurret),
+                    tank.phantomTarget.transform.localEulerAngles.y,
+                    tank.phantomTarget.transform.localEulerAngles.z);
             }
 
             if (!tank.isDead)
             {
                 if (tank.turret == Initialization.TurretParts.none)
                 {
-                    // The yaw is clamped again in local space, because the clamp in world space
-                    // above does not account for the hull turning.
+                    // The yaw and pitch are clamped again in local space, because the clamps in world
+                    // space above do not account for the hull turning or tilting.
                     float yBasedOnDongle = ClampAngle(tank.phantomTarget.transform.localEulerAngles.y, -tank.horizontalClamp, tank.horizontalClamp);
                     tank.phantomTarget.transform.localRotation = Quaternion.Euler(
-                        tank.phantomTarget.transform.localEulerAngles.x, 
+                        ClampAngle(tank.phantomTarget.transform.localEulerAngles.x, tank.verticalClampTopNoTurret, tank.verticalClampBottomNoTurret), 
                         yBasedOnDongle, 
                         tank.phantomTarget.transform.localEulerAngles.z);
                     tank.barrelObject.transform.localRotation = Quaternion.Euler(

@@ -201,9 +201,9 @@ public class Deaths : MonoBehaviour
             Instantiate(tank.smokeTrail, tank.turretObject.transform, false).GetComponent<ParticleSystem>().Play();
             tank.turretObject.AddComponent<Rigidbody>();
             tank.turretObject.transform.localEulerAngles = new Vector3(Random.Range(-5, 5), Random.Range(-5, 5), Random.Range(-5, 5));
-            tank.turretObject.GetComponent<Rigidbody>().AddRelativeForce(tank.turretObject.transform.up * Random.Range(10, 20), ForceMode.VelocityChange);
-            tank.turretObject.GetComponent<Rigidbody>().AddRelativeTorque(tank.turretObject.transform.up * Random.Range(-15, 15), ForceMode.VelocityChange);
-            tank.turretObject.GetComponent<Rigidbody>().AddRelativeTorque(tank.turretObject.transform.right * Random.Range(-15, 15), ForceMode.VelocityChange);
+            tank.turretObject.GetComponent<Rigidbody>().AddRelativeForce(Vector3.up * Random.Range(10, 20), ForceMode.VelocityChange);
+            tank.turretObject.GetComponent<Rigidbody>().AddRelativeTorque(Vector3.up * Random.Range(-15, 15), ForceMode.VelocityChange);
+            tank.turretObject.GetComponent<Rigidbody>().AddRelativeTorque(Vector3.right * Random.Range(-15, 15), ForceMode.VelocityChange);
             if (tank.turret == Initialization.TurretParts.standard)
             {
                 tank.turretObject.GetComponent<Rigidbody>().mass = 300f;

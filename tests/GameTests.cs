@@ -60,8 +60,12 @@ public class GameTests
         Mouse(5, 5);
         Scene.Frames(60);
         Angle(20, player.phantomCamera.transform.eulerAngles.x);
-        Angle(-20, player.phantomCamera.transform.eulerAngles.y);
-        Angle(-20, player.turretObject.transform.localEulerAngles.y);
+        Angle(20, player.phantomCamera.transform.eulerAngles.y);
+        Assert.True(player.phantomCamera.transform.forward.x > 0);
+        Angle(20, player.turretObject.transform.localEulerAngles.y);
+        Angle(10, player.barrelObject.transform.localEulerAngles.x);
+        scene.player.transform.rotation = Quaternion.Euler(-10, 0, 0);
+        Scene.Frames(60);
         Angle(10, player.barrelObject.transform.localEulerAngles.x);
     }
 
@@ -71,15 +75,23 @@ public class GameTests
         Build("none");
         Mouse(15, 2);
         Scene.Frames(60);
-        Angle(-30, player.barrelObject.transform.localEulerAngles.y);
+        Angle(30, player.barrelObject.transform.localEulerAngles.y);
         Angle(5, player.barrelObject.transform.localEulerAngles.x);
+        scene.player.transform.rotation = Quaternion.Euler(-10, 0, 0);
+        Scene.Frames(60);
+        Angle(5, player.barrelObject.transform.localEulerAngles.x);
+        scene.player.transform.rotation = Quaternion.Euler(0, 90, 0);
+        RightClick();
+        Scene.Frames(60);
+        Angle(60, player.phantomCamera.transform.eulerAngles.y);
+        Angle(60, player.barrelObject.transform.eulerAngles.y);
     }
 
     [Fact]
     public void PitchWrapsAndStopsAtStraightUpAndDown()
     {
         Mouse(100, 0);
-        Angle(-40, player.phantomCamera.transform.eulerAngles.y);
+        Angle(40, player.phantomCamera.transform.eulerAngles.y);
         Mouse(0, 30);
         Angle(90, player.phantomCamera.transform.eulerAngles.x);
         Mouse(0, -60);

@@ -189,17 +189,17 @@ public class CameraControl : MonoBehaviour
                 tank.phantomTarget.transform.localRotation = Quaternion.RotateTowards(tank.phantomTarget.transform.localRotation, tank.phantomCamera.transform.localRotation, tank.turretRotationRate * Time.deltaTime);
             }
 
+            // Clamping in the hull's local space keeps the barrel limits relative to the hull. This
+            // holds when the hull is turned or tilted.
             if (tank.turret == Initialization.TurretParts.none)
             {
-                tank.phantomTarget.transform.rotation = Quaternion.Euler(
-                    ClampAngle(tank.phantomTarget.transform.eulerAngles.x, tank.verticalClampTopNoTurret, tank.verticalClampBottomNoTurret),
-                    ClampAngle(tank.phantomTarget.transform.eulerAngles.y, -tank.horizontalClamp, tank.horizontalClamp),
-                    tank.phantomTarget.transform.eulerAngles.z);
+                tank.phantomTarget.transform.localRotation = Quaternion.Euler(
+                    ClampAngle(tank.phantomTarget.transform.localEulerAngles.x, tank.verticalClampTopNoTurret, tank.verticalClampBottomNoTurret),
+                    ClampAngle(tank.phantomTarget.transform.localEulerAngles.y, -tank.horizontalClamp, tank.horizontalClamp),
+                    tank.phantomTarget.transform.localEulerAngles.z);
             }
             else
             {
-                // Clamping the pitch in the hull's local space keeps the barrel limits relative to
-                // the hull. This holds when the hull is tilted.
                 tank.phantomTarget.transform.localRotation = Quaternion.Euler(
                     ClampAngle(tank.phantomTarget.transform.localEulerAngles.x, tank.verticalClampTopTurret, tank.verticalClampBottomTurret),
                     tank.phantomTarget.transform.localEulerAngles.y,
@@ -210,11 +210,10 @@ public class CameraControl : MonoBehaviour
             {
                 if (tank.turret == Initialization.TurretParts.none)
                 {
-                    // The yaw and pitch are clamped again in local space, because the clamps in world
-                    // space above do not account for the hull turning or tilting.
+                    // The yaw is clamped again in local space, the space the barrel takes it in.
                     float yBasedOnDongle = ClampAngle(tank.phantomTarget.transform.localEulerAngles.y, -tank.horizontalClamp, tank.horizontalClamp);
                     tank.phantomTarget.transform.localRotation = Quaternion.Euler(
-                        ClampAngle(tank.phantomTarget.transform.localEulerAngles.x, tank.verticalClampTopNoTurret, tank.verticalClampBottomNoTurret), 
+                        tank.phantomTarget.transform.localEulerAngles.x, 
                         yBasedOnDongle, 
                         tank.phantomTarget.transform.localEulerAngles.z);
                     tank.barrelObject.transform.localRotation = Quaternion.Euler(

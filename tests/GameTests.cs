@@ -82,9 +82,10 @@ public class GameTests
         Angle(5, player.barrelObject.transform.localEulerAngles.x);
         scene.player.transform.rotation = Quaternion.Euler(0, 90, 0);
         RightClick();
+        Mouse(10, 0);
         Scene.Frames(60);
-        Angle(60, player.phantomCamera.transform.eulerAngles.y);
-        Angle(60, player.barrelObject.transform.eulerAngles.y);
+        Angle(94, player.phantomCamera.transform.eulerAngles.y);
+        Angle(94, player.barrelObject.transform.eulerAngles.y);
     }
 
     [Fact]

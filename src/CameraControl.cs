@@ -96,11 +96,11 @@ public class CameraControl : MonoBehaviour
 
     /// <summary>
     /// Takes an angle in the -360 to 360 range and keeps it inside a band that wraps through 0.
-    /// Angles above 180 count as below zero and are held at or above Circlify(maxAngle); the rest
-    /// are held at or below Circlify(minAngle). Example: 350 with maxAngle -20 becomes max(350,
-    /// 340) = 350, and 20 with minAngle 10 becomes 10.
+    /// Angles above 180 count as below zero and are held at or above Circlify(minAngle); the rest
+    /// are held at or below Circlify(maxAngle). Example: 350 with minAngle -20 becomes max(350,
+    /// 340) = 350, and 20 with maxAngle 10 becomes 10.
     /// </summary>
-    float ClampAngle(float angle, float maxAngle, float minAngle)
+    float ClampAngle(float angle, float minAngle, float maxAngle)
     {
         if (angle < 0)
         {
@@ -108,11 +108,11 @@ public class CameraControl : MonoBehaviour
         }
         if (angle > 180)
         {
-            return Mathf.Max(angle, Circlify(maxAngle));
+            return Mathf.Max(angle, Circlify(minAngle));
         }
         else
         {
-            return Mathf.Min(angle, Circlify(minAngle));
+            return Mathf.Min(angle, Circlify(maxAngle));
         }
     }
 

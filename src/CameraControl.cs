@@ -9,8 +9,7 @@ public class CameraControl : MonoBehaviour
     public bool isAiming;
     public int zoomLevel = 1;
 
-    Vector3 mouseRotation = new Vector3(0, 0, 0);
-    Vector3 targetRotationClamped;
+    Vector3 mouseRotation = Vector3.zero;
     Initialization tank;
     RaycastHit aimInfo;
 
@@ -166,7 +165,7 @@ public class CameraControl : MonoBehaviour
                     tank.aimTurretDirection.transform.eulerAngles = new Vector3(0, 0, tank.phantomCamera.transform.eulerAngles.y - tank.turretObject.transform.eulerAngles.y);
                     mouseRotation.y = ClampAngle(mouseRotation.y, tank.verticalClampTopTurret, tank.verticalClampBottomTurret);
                 }
-                tank.aimChasseDirection.transform.eulerAngles = new Vector3(0, 0, tank.phantomCamera.transform.eulerAngles.y - transform.root.transform.eulerAngles.y);
+                tank.aimChasseDirection.transform.eulerAngles = new Vector3(0, 0, tank.phantomCamera.transform.eulerAngles.y - transform.root.eulerAngles.y);
                 tank.aimCameraDirection.transform.rotation = tank.aimChasseDirection.transform.rotation;
             }
 
@@ -211,10 +210,9 @@ public class CameraControl : MonoBehaviour
                 if (tank.turret == Initialization.TurretParts.none)
                 {
                     // The yaw is clamped again in local space, the space the barrel takes it in.
-                    float yBasedOnDongle = ClampAngle(tank.phantomTarget.transform.localEulerAngles.y, -tank.horizontalClamp, tank.horizontalClamp);
                     tank.phantomTarget.transform.localRotation = Quaternion.Euler(
                         tank.phantomTarget.transform.localEulerAngles.x, 
-                        yBasedOnDongle, 
+                        ClampAngle(tank.phantomTarget.transform.localEulerAngles.y, -tank.horizontalClamp, tank.horizontalClamp), 
                         tank.phantomTarget.transform.localEulerAngles.z);
                     tank.barrelObject.transform.localRotation = Quaternion.Euler(
                         tank.phantomTarget.transform.localEulerAngles.x, 

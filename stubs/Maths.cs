@@ -20,6 +20,7 @@ namespace UnityEngine
         internal Vector3(N.Vector3 v) : this(v.X, v.Y, v.Z) { }
         internal N.Vector3 V => new N.Vector3(x, y, z);
 
+        public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 up => new Vector3(0, 1, 0);
         public static Vector3 right => new Vector3(1, 0, 0);
 

@@ -17,7 +17,7 @@ public class Deaths : MonoBehaviour
 
     Initialization tank;
     GameObject dmgNum;
-    bool smokeEngineB, fireEngineB;
+    bool smokeEnginePlaying, fireEnginePlaying;
 
     void Start()
     {
@@ -30,31 +30,31 @@ public class Deaths : MonoBehaviour
         {
             // The effects are reset to world-aligned every frame, so the smoke rises upward
             // however the hull is tilted.
-            tank.smokeEngine.transform.rotation = Quaternion.Euler(0, 0, 0);
-            tank.fireEngine.transform.rotation = Quaternion.Euler(0, 0, 0);
+            tank.smokeEngine.transform.rotation = Quaternion.identity;
+            tank.fireEngine.transform.rotation = Quaternion.identity;
 
             // Smoke starts at or below 25% health and fire at or below 10%. The flags make sure
             // Play and Stop run only when the state changes, not every frame.
-            if (tank.healthCurrent <= tank.healthMax * 0.25f && !smokeEngineB)
+            if (tank.healthCurrent <= tank.healthMax * 0.25f && !smokeEnginePlaying)
             {
                 tank.smokeEngine.Play();
-                smokeEngineB = true;
+                smokeEnginePlaying = true;
             }
-            else if (smokeEngineB && tank.healthCurrent > tank.healthMax * 0.25f)
+            else if (smokeEnginePlaying && tank.healthCurrent > tank.healthMax * 0.25f)
             {
                 tank.smokeEngine.Stop();
-                smokeEngineB = false;
+                smokeEnginePlaying = false;
             }
 
-            if (tank.healthCurrent <= tank.healthMax * 0.1f && !fireEngineB)
+            if (tank.healthCurrent <= tank.healthMax * 0.1f && !fireEnginePlaying)
             {
                 tank.fireEngine.Play();
-                fireEngineB = true;
+                fireEnginePlaying = true;
             }
-            else if (fireEngineB && tank.healthCurrent > tank.healthMax * 0.1f)
+            else if (fireEnginePlaying && tank.healthCurrent > tank.healthMax * 0.1f)
             {
                 tank.fireEngine.Stop();
-                fireEngineB = false;
+                fireEnginePlaying = false;
             }
         }
 
@@ -118,11 +118,11 @@ public class Deaths : MonoBehaviour
             // Negative damage is healing; it is shown as a positive number in green.
             if (trueDamageDealt >= 0)
             {
-                dmgNum.GetComponent<DamageNumber>().damage = Mathf.RoundToInt(trueDamageDealt);
+                dmgNum.GetComponent<DamageNumber>().damage = trueDamageDealt;
             }
             else
             {
-                dmgNum.GetComponent<DamageNumber>().damage = -Mathf.RoundToInt(trueDamageDealt);
+                dmgNum.GetComponent<DamageNumber>().damage = -trueDamageDealt;
                 dmgNum.GetComponent<TextMeshPro>().color = Color.green;
             }
             dmgNum.GetComponent<Rigidbody>().AddRelativeForce(new Vector3(Random.Range(-6, 2) + 2, Random.Range(2, 4), Random.Range(-6, 2) + 2), ForceMode.VelocityChange);

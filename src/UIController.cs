@@ -58,7 +58,7 @@ public class UIController : MonoBehaviour
             tank.healthText.GetComponent<TextMeshProUGUI>().text = tank.healthCurrent + "/" + tank.healthMax;
             // Slides the bar left by the missing share of its 284.5 width, e.g. 50/100 health
             // gives -142.25. A zero healthMax gives NaN.
-            tank.healthBar.transform.localPosition = new Vector3((-284.5f + Mathf.Clamp(284.5f * ((float) tank.healthCurrent / (float) tank.healthMax), 0, 284.5f)), 0, 0);
+            tank.healthBar.transform.localPosition = new Vector3((-284.5f + Mathf.Clamp(284.5f * ((float) tank.healthCurrent / tank.healthMax), 0, 284.5f)), 0, 0);
 
             // Armor
             tank.armorText.GetComponent<TextMeshProUGUI>().text = tank.armor + " ~ " + (tank.armorBlock * 100) + "%";
@@ -113,7 +113,7 @@ public class UIController : MonoBehaviour
         // UI for enemies
         } else {
             // Resets the rotation before LookAt so the bars always face the camera.
-            tank.displayParent.transform.rotation = Quaternion.Euler(0, 0, 0);
+            tank.displayParent.transform.rotation = Quaternion.identity;
             tank.displayParent.transform.LookAt(Camera.main.transform);
 
             if (!tank.isDead) { // Only display if not dead
@@ -121,7 +121,7 @@ public class UIController : MonoBehaviour
                 tank.healthDisplayText.GetComponent<TextMeshPro>().text = tank.healthCurrent + "/" + tank.healthMax;
                 // World-space bar offset by the missing share of its 5-unit width, e.g. 30/100
                 // health gives 3.5.
-                tank.healthDisplayBar.transform.localPosition = new Vector3(5 - Mathf.Clamp(5 * ((float) tank.healthCurrent / (float) tank.healthMax), 0, 5), 0, 0);
+                tank.healthDisplayBar.transform.localPosition = new Vector3(5 - Mathf.Clamp(5 * ((float) tank.healthCurrent / tank.healthMax), 0, 5), 0, 0);
                 
                 // Armor
                 tank.armorDisplayText.GetComponent<TextMeshPro>().text = tank.armor + " ~ " + (tank.armorBlock * 100) + "%";

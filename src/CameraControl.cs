@@ -209,11 +209,6 @@ public class CameraControl : MonoBehaviour
             {
                 if (tank.turret == Initialization.TurretParts.none)
                 {
-                    // The yaw is clamped again in local space, the space the barrel takes it in.
-                    tank.phantomTarget.transform.localRotation = Quaternion.Euler(
-                        tank.phantomTarget.transform.localEulerAngles.x, 
-                        ClampAngle(tank.phantomTarget.transform.localEulerAngles.y, -tank.horizontalClamp, tank.horizontalClamp), 
-                        tank.phantomTarget.transform.localEulerAngles.z);
                     tank.barrelObject.transform.localRotation = Quaternion.Euler(
                         tank.phantomTarget.transform.localEulerAngles.x, 
                         tank.phantomTarget.transform.localEulerAngles.y, 
